@@ -15,6 +15,8 @@ namespace PelnoNor
 
         private float _startX = 100.0f;
         private float _finishX = 10.0f;
+        private Vector3 _leftPosition;
+        private Vector3 _rightPosition;
 
         /// <summary>
         /// Progress is 0 to 1. At 0.5 the walls target x = ±55, moving from ±100 toward ±10.

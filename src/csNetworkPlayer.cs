@@ -57,6 +57,18 @@ namespace PelnoNor
             }
         }
 
+        [SyncVar]
+        public Color _playerColor;
+
+        [SyncVar]
+        public Vector3 _playerPosition;
+
+        [SyncVar]
+        public Quaternion _playerRotation;
+
+        [SyncVar]
+        public Quaternion _weaponRotation;
+
         [SerializeField]
         private csPlayer _player;
 
@@ -225,6 +237,11 @@ namespace PelnoNor
             if (_textName)
             {
                 _textName.text = _playerName + " (" + _kills + "/" + _deaths + ")";
+            }
+
+            if (_graphics)
+            {
+                _graphics.color = _playerColor;
             }
         }
 
