@@ -135,6 +135,11 @@ namespace UnityEngine
         /// </summary>
         internal static void Step(float _step)
         {
+            foreach (BoxCollider2D box in Object.FindObjectsOfType<BoxCollider2D>())
+            {
+                _lastCenters.TryAdd(box, box.center);
+            }
+
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (body.bodyType == RigidbodyType2D.Dynamic)
