@@ -26,13 +26,16 @@ namespace PelnoNor.Example
                 string[] parts = argument.Split('=', ',');
                 float[] color = parts.Skip(1).Select(Number).ToArray();
 
-                if (parts.Length != 4 || color.Any(float.IsNaN))
+                if (parts.Length == 4 && !color.Any(float.IsNaN))
                 {
-                    Console.Error.WriteLine("usage: dotnet run --project example -- NAME=R,G,B [NAME=R,G,B ...] < script");
-                    return 2;
+                    lobbyPlayers.Add(new KeyValuePair<string, Color>(parts[0], new Color(color[0], color[1], color[2])));
                 }
+            }
 
-                lobbyPlayers.Add(new KeyValuePair<string, Color>(parts[0], new Color(color[0], color[1], color[2])));
+            if (lobbyPlayers.Count == 0 || lobbyPlayers.Count != _arguments.Length)
+            {
+                Console.Error.WriteLine("usage: dotnet run --project example -- NAME=R,G,B [NAME=R,G,B ...] < script");
+                return 2;
             }
 
             var arena = new csArena(lobbyPlayers);
@@ -86,8 +89,8 @@ namespace PelnoNor.Example
                     }
 
                     return true;
-                case "key" when _words.Length == 2 && Enum.TryParse(_words[1], out KeyCode key) && Enum.IsDefined(key):
-                    Input.PressKey(key);
+                case "key" when _words.Length == 2 && (_words[1] == "Q" || _words[1] == "E"):
+                    Input.PressKey(Enum.Parse<KeyCode>(_words[1]));
                     return true;
                 case "mouse" when _words.Length == 3 && !numbers.Any(float.IsNaN):
                     CrossPlatformInputManager.mousePosition = new Vector3(numbers[0], numbers[1], 0.0f);
