@@ -33,8 +33,8 @@ namespace PelnoNor.Example
             Box("Spikes", new Vector3(20.0f, 0.25f, 0.0f), new Vector2(4.0f, 0.5f), true).AddComponent<csDanger>();
 
             _dangerZone = new GameObject("DangerZone").AddComponent<csDangerZone>();
-            DangerWall("_left", "_leftBorder", -1.0f);
-            DangerWall("_right", "_rightBorder", 1.0f);
+            DangerWall("left", -1.0f);
+            DangerWall("right", 1.0f);
 
             foreach (float x in START_X)
             {
@@ -110,12 +110,12 @@ namespace PelnoNor.Example
         /// <summary>
         /// A danger wall at x = ±100, its border child on its inner edge.
         /// </summary>
-        private void DangerWall(string _wallField, string _borderField, float _side)
+        private void DangerWall(string _side, float _sign)
         {
-            GameObject wall = Box(_wallField == "_left" ? "LeftWall" : "RightWall", new Vector3(100.0f * _side, 0.0f, 0.0f), new Vector2(2.0f, 100.0f), true);
+            GameObject wall = Box(_side + " wall", new Vector3(100.0f * _sign, 0.0f, 0.0f), new Vector2(2.0f, 100.0f), true);
             wall.AddComponent<csDanger>();
-            Engine.Wire(_dangerZone, _wallField, wall.transform);
-            Engine.Wire(_dangerZone, _borderField, Child(wall.transform, "Border", new Vector3(-_side, 0.0f, 0.0f), 0.0f).transform);
+            Engine.Wire(_dangerZone, "_" + _side, wall.transform);
+            Engine.Wire(_dangerZone, "_" + _side + "Border", Child(wall.transform, "Border", new Vector3(-_sign, 0.0f, 0.0f), 0.0f).transform);
         }
 
         /// <summary>

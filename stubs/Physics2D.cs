@@ -100,6 +100,8 @@ namespace UnityEngine
 
         private static Rigidbody2D Body(Collider2D _collider) => _collider.GetComponent<Rigidbody2D>();
 
+        private static bool IsDynamic(Collider2D _collider) => Body(_collider) && Body(_collider).bodyType == RigidbodyType2D.Dynamic;
+
         /// <summary>
         /// Whether the segment meets the box (centre, half size), and where along it (0 to 1) it enters.
         /// </summary>
@@ -156,10 +158,11 @@ namespace UnityEngine
             }
 
             List<BoxCollider2D> boxes = Boxes();
+            List<BoxCollider2D> solids = boxes.Where(_box => !_box.isTrigger && !IsDynamic(_box)).ToList();
 
-            foreach (BoxCollider2D box in boxes.Where(_box => !_box.isTrigger && Body(_box) && Body(_box).bodyType == RigidbodyType2D.Dynamic))
+            foreach (BoxCollider2D box in boxes.Where(_box => !_box.isTrigger && IsDynamic(_box)))
             {
-                foreach (BoxCollider2D solid in boxes.Where(_box => !_box.isTrigger && !(Body(_box) && Body(_box).bodyType == RigidbodyType2D.Dynamic)))
+                foreach (BoxCollider2D solid in solids)
                 {
                     PushOut(Body(box), box, solid);
                 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -196,17 +194,13 @@ namespace PelnoNor.Tests
         public void TimerCountsDownWithTheCounterSoundAndEndsOnTheLeaderboard()
         {
             csArena arena = New();
-            var console = new StringWriter();
-            TextWriter output = Console.Out;
 
             Network(arena._characters[1]).AddKill();
             Engine.Advance(21.5f);
             Assert.Equal("01:39", arena._textTimer.text);
 
-            Console.SetOut(console);
-            Engine.Advance(105.0f);
-            Console.SetOut(output);
-            Assert.Equal(10, console.ToString().Split('\n').Count(_line => _line.Trim() == "Counter sound played"));
+            string log = Logged(() => Engine.Advance(105.0f));
+            Assert.Equal(10, log.Split('\n').Count(_line => _line.Trim() == "Counter sound played"));
             Assert.Equal("00:00", arena._textTimer.text);
             Assert.True(arena._leaderboard.activeSelf);
             Assert.Equal("1 - Bob\n0 - Ann\n", arena._textLeaderboard.text);

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityStandardAssets.CrossPlatformInput;
@@ -83,17 +81,13 @@ namespace PelnoNor.Tests
             Assert.True(Alive(ann));
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<csProjectile>());
 
-            var console = new StringWriter();
-            TextWriter output = Console.Out;
             UnityEngine.Object.FindObjectOfType<LobbyManager>().StopHost();
             UnityEngine.Object.Instantiate(prefab, bob.transform.position, Quaternion.identity).SetOwner(ann);
             Network(bob)._playerPosition = new Vector3(20.0f, 0.5f, 0.0f);
-            Console.SetOut(console);
-            Engine.Advance(1.0f);
-            Console.SetOut(output);
+            string log = Logged(() => Engine.Advance(1.0f));
             Assert.True(Alive(bob));
             Assert.Equal(0, Network(ann)._kills);
-            Assert.DoesNotContain("CmdDie", console.ToString());
+            Assert.DoesNotContain("CmdDie", log);
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using PelnoNor.Example;
 using Xunit;
@@ -35,6 +37,27 @@ namespace PelnoNor.Tests
         }
 
         private static int Steps() => (int)(Time.time / Time.fixedDeltaTime + 1e-3f);
+
+        /// <summary>
+        /// What the game logs to the console while it plays.
+        /// </summary>
+        public static string Logged(Action _play)
+        {
+            var log = new StringWriter();
+            TextWriter output = Console.Out;
+            Console.SetOut(log);
+
+            try
+            {
+                _play();
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+
+            return log.ToString();
+        }
 
         public static bool Alive(csCharacter _character) => Engine.Read<bool>(_character, "_isAlive");
 
