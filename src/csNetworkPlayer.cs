@@ -209,7 +209,8 @@ namespace PelnoNor
             yield return new WaitForSeconds(2f);
             var _networkStartPositions = new List<NetworkStartPosition>(FindObjectsOfType<NetworkStartPosition>());
             var _dangerZone = FindObjectOfType<csDangerZone>();
-            if (_dangerZone)
+            // Keeps every start position when the danger zone covers them all.
+            if (_dangerZone && _networkStartPositions.Exists(_item => !_dangerZone.WillBeInDangerZone(_item.transform.position)))
             {
                 _networkStartPositions.RemoveAll(_item => _dangerZone.WillBeInDangerZone(_item.transform.position));
             }

@@ -42,7 +42,11 @@ namespace PelnoNor
                 if (_character && _owner && (_owner != _character))
                 {
                     _character.Die();
-                    (_owner.GetPlayer() ? _owner.GetPlayer().GetNetworkPlayer() : null).AddKill();
+                    var _networkPlayer = _owner.GetPlayer() ? _owner.GetPlayer().GetNetworkPlayer() : null;
+                    if (_networkPlayer)
+                    {
+                        _networkPlayer.AddKill();
+                    }
                 }
             }
             Destroy(gameObject);

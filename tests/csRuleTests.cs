@@ -106,6 +106,16 @@ namespace PelnoNor.Tests
                 Assert.Equal(0.0f, bob.GetPosition().x);
                 Engine.Advance(0.5f);
             }
+
+            foreach (NetworkStartPosition start in UnityEngine.Object.FindObjectsOfType<NetworkStartPosition>())
+            {
+                start.transform.position = new Vector3(50.0f, 0.5f, 0.0f);
+            }
+
+            bob.Die();
+            Engine.Advance(2.7f);
+            Assert.True(Alive(bob));
+            Assert.Equal(50.0f, bob.GetPosition().x);
         }
 
         [Fact]
