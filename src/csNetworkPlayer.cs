@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Networking;
 using TMPro;
@@ -20,7 +19,6 @@ namespace PelnoNor
             {
                 return this._playerName;
             }
-            [param: In]
             set
             {
                 base.SetSyncVar<string>(value, ref this._playerName, 1u);
@@ -35,7 +33,6 @@ namespace PelnoNor
             {
                 return this._kills;
             }
-            [param: In]
             set
             {
                 base.SetSyncVar<int>(value, ref this._kills, 32u);
@@ -50,7 +47,6 @@ namespace PelnoNor
             {
                 return this._deaths;
             }
-            [param: In]
             set
             {
                 base.SetSyncVar<int>(value, ref this._deaths, 64u);
@@ -254,10 +250,9 @@ namespace PelnoNor
             {
                 return this._playerColor;
             }
-            [param: In]
             set
             {
-                base.SetSyncVar<UnityEngine.Color>(value, ref this._playerColor, 2u);
+                base.SetSyncVar<Color>(value, ref this._playerColor, 2u);
             }
         }
 
@@ -267,10 +262,9 @@ namespace PelnoNor
             {
                 return this._playerPosition;
             }
-            [param: In]
             set
             {
-                base.SetSyncVar<UnityEngine.Vector3>(value, ref this._playerPosition, 4u);
+                base.SetSyncVar<Vector3>(value, ref this._playerPosition, 4u);
             }
         }
 
@@ -280,10 +274,9 @@ namespace PelnoNor
             {
                 return this._playerRotation;
             }
-            [param: In]
             set
             {
-                base.SetSyncVar<UnityEngine.Quaternion>(value, ref this._playerRotation, 8u);
+                base.SetSyncVar<Quaternion>(value, ref this._playerRotation, 8u);
             }
         }
 
@@ -293,10 +286,9 @@ namespace PelnoNor
             {
                 return this._weaponRotation;
             }
-            [param: In]
             set
             {
-                base.SetSyncVar<UnityEngine.Quaternion>(value, ref this._weaponRotation, 16u);
+                base.SetSyncVar<Quaternion>(value, ref this._weaponRotation, 16u);
             }
         }
 
@@ -494,7 +486,7 @@ namespace PelnoNor
             NetworkWriter networkWriter = new NetworkWriter();
             networkWriter.Write((short)0);
             networkWriter.Write((short)2);
-            networkWriter.WritePackedUInt32((uint)PelnoNor.csNetworkPlayer.kRpcRpcFire);
+            networkWriter.WritePackedUInt32((uint)kRpcRpcFire);
             networkWriter.Write(GetComponent<NetworkIdentity>().netId);
             networkWriter.Write(_weaponRotation);
             this.SendRPCInternal(networkWriter, 0, "RpcFire");
@@ -510,7 +502,7 @@ namespace PelnoNor
             NetworkWriter networkWriter = new NetworkWriter();
             networkWriter.Write((short)0);
             networkWriter.Write((short)2);
-            networkWriter.WritePackedUInt32((uint)PelnoNor.csNetworkPlayer.kRpcRpcOnPlayerDeath);
+            networkWriter.WritePackedUInt32((uint)kRpcRpcOnPlayerDeath);
             networkWriter.Write(GetComponent<NetworkIdentity>().netId);
             this.SendRPCInternal(networkWriter, 0, "RpcOnPlayerDeath");
         }
@@ -525,7 +517,7 @@ namespace PelnoNor
             NetworkWriter networkWriter = new NetworkWriter();
             networkWriter.Write((short)0);
             networkWriter.Write((short)2);
-            networkWriter.WritePackedUInt32((uint)PelnoNor.csNetworkPlayer.kRpcRpcRespawnPlayer);
+            networkWriter.WritePackedUInt32((uint)kRpcRpcRespawnPlayer);
             networkWriter.Write(GetComponent<NetworkIdentity>().netId);
             networkWriter.Write(_position);
             base.SendRPCInternal(networkWriter, 0, "RpcRespawnPlayer");
