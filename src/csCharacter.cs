@@ -240,10 +240,10 @@ namespace PelnoNor
                 {
                     // Pushes away from the wall, opposite to the held direction. The velocity
                     // reset below leaves only the wall-off push, without the upward jump force.
-                    Vector2 wallOfForce = -Mathf.Sign(horizontalAxis) * rightVector;
+                    Vector2 wallOffForce = -Mathf.Sign(horizontalAxis) * rightVector;
 
                     _rigidbody2d.velocity = Vector2.zero;
-                    _rigidbody2d.AddForce(wallOfForce * _wallOffJumpForce);
+                    _rigidbody2d.AddForce(wallOffForce * _wallOffJumpForce);
                 }
 
                 _lastJumpTime = currentTime;
@@ -412,7 +412,7 @@ namespace PelnoNor
 
                 csNetworkPlayer networkPlayer = _player ? _player.GetNetworkPlayer() : null;
 
-			    if (networkPlayer)
+                if (networkPlayer)
                 {
                     SetWeaponRotation(networkPlayer._weaponRotation);
                 }

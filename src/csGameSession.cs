@@ -33,13 +33,13 @@ namespace PelnoNor
         private bool _gameOver;
         private float _gameStartTime;
 
-        private void	Start()
+        private void Start()
         {
             _gameStartTime = Time.time;
             _lastTimeUpdate = Time.time;
         }
 
-        private void	Update()
+        private void Update()
         {
             if (_timer > 0)
             {
