@@ -9,7 +9,7 @@ using static PelnoNor.Tests.csTestArena;
 namespace PelnoNor.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the gameplay rests on.
     /// </summary>
     public class csRuleTests
     {

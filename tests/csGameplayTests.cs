@@ -10,9 +10,9 @@ using static PelnoNor.Tests.csTestArena;
 namespace PelnoNor.Tests
 {
     /// <summary>
-    /// One test for each job, played through the example's arena as the program builds it.
+    /// One test for each thing the game does, played through the example's arena as the program builds it.
     /// </summary>
-    public class csJobTests
+    public class csGameplayTests
     {
         [Fact]
         public void RunPushesAlongGravitysRightClampsAndTurnsTheSoldier()
